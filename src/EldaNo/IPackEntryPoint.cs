@@ -1,0 +1,8 @@
+namespace EldaNo
+{
+    public interface IPackEntryPoint
+    {
+        void OnBeforeLoadTabs();
+        void OnExit();
+    }
+}
