@@ -759,7 +759,7 @@ namespace EldaNo.Controls
             }
             _alert.Text = new StackPanel();
 
-            ProcessDocumentNodes(node.ChildNodes, _alert.Text, 1);
+            ProcessDocumentNodes(node.ChildNodes, (IAddChild)_alert.Text, 1);
 
             container.AddChild(_alert);
         }
@@ -791,7 +791,7 @@ namespace EldaNo.Controls
 
             _section.HeaderText = title;
             _section.Style = Application.Current.Resources["DxEditorSectionStyle" + sectionLevel.ToString()] as Style;
-            ProcessDocumentNodes(nodes, _section.Text, sectionLevel);
+            ProcessDocumentNodes(nodes, (IAddChild)_section.Text, sectionLevel);
 
             container.AddChild(_section);
         }
