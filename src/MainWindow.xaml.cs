@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Diagnostics;
@@ -18,6 +19,7 @@ namespace EldaNo
     public partial class MainWindow : Window
     {
         Control _activePage = null;
+        ScaleTransform _pageScale = new ScaleTransform();
         Dictionary<string, TabItem> _identifiedTabItems = null;
         public MainWindow()
         {
@@ -193,6 +195,7 @@ namespace EldaNo
 
                 _activePage.Width = Double.NaN;
                 _activePage.Height = Double.NaN;
+                _activePage.LayoutTransform = _pageScale;
 
 
                 this.Root.Children.Add(_activePage);
@@ -260,6 +263,7 @@ namespace EldaNo
 
         private void slidScaler_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            _pageScale.ScaleX = _pageScale.ScaleY = e.NewValue;
             if (_comboChangedSlider)
             {
                 _comboChangedSlider = false;

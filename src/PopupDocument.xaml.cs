@@ -15,6 +15,7 @@ namespace EldaNo
         public PopupDocument()
         {
             InitializeComponent();
+            CreateShortcuts();
         }
 
         private void ZoomReset_Click(object sender, RoutedEventArgs e)

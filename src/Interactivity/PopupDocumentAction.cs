@@ -13,7 +13,7 @@ namespace EldaNo.Interactivity
             if (!string.IsNullOrEmpty(this.Document) && App.CurrentCast != null)
             {
                 MainWindow parent = (MainWindow)App.CurrentCast.MainWindow;
-                parent.PopupContent(this.Document, Window.GetWindow(this));
+                parent.PopupContent(this.Document, Window.GetWindow(this), this.IsCustomDocument);
             }
         }
 
