@@ -38,7 +38,7 @@ namespace EldaNo.Tests
             Assert.True(tab.IsVisible);
         }
 
-        // MainWindow reads Id with ToLower and Theme as a resource key, and hides a tab only when IsVisible says so
+        // MainWindow reads Id with ToLower, Theme and the three window styles as resource keys, and hides a tab only when IsVisible says so
         [Fact]
         public void TabLeftOutOfTheXmlKeepsItsDefaults()
         {
@@ -50,6 +50,9 @@ namespace EldaNo.Tests
             Assert.Equal("", tab.Theme);
             Assert.True(tab.IsVisible);
             Assert.False(tab.IsDefault);
+            Assert.Equal("", settings.TopRectStyle);
+            Assert.Equal("", settings.BottomRectStyle);
+            Assert.Equal("", settings.TitleStyle);
         }
     }
 }

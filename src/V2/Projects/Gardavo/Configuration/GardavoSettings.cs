@@ -33,6 +33,9 @@ namespace EldaNo.Configuration
             Title = "";
             WindowTitle = "Gardavo";
             BrandingFile = "";
+            TopRectStyle = "";
+            BottomRectStyle = "";
+            TitleStyle = "";
             IsFeedbackVisible = false;
             FeedbackEmail = "";
             FeedbackBody = "";
