@@ -57,7 +57,7 @@ namespace EldaNo
             spanel.Orientation = Orientation.Vertical;
 
 
-            if (document.Content is ScrollViewer)
+            if (pageIndex == 0 && document.Content is ScrollViewer)
             {
                     foreach (UIElement e in ((StackPanel)document.PrintableContent).Children)
                     {

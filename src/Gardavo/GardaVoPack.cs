@@ -58,7 +58,7 @@ namespace EldaNo
                     }
                     
                 }
-                Assembly = Assembly.LoadFrom(packName + ".dll");
+                Assembly = Assembly.LoadFrom(Path.ChangeExtension(xmlPath, ".dll"));
                 AssemblyName = Assembly.GetName().Name;
                 // find the entry point for the pack
                 var entryType = (from type in Assembly.GetTypes()
