@@ -101,24 +101,24 @@ namespace EldaNo
 
         void CreateShortcuts()
         {
-            var zoomInCommand = new RoutedUICommand("Send Feedback", "SendFeedback", typeof(MainWindow), new InputGestureCollection(new InputGesture[] { new KeyGesture(Key.F, ModifierKeys.Alt) }));
-            var zoomInBinding = new CommandBinding(zoomInCommand);
-            zoomInBinding.Executed += (object sender1, ExecutedRoutedEventArgs e1) =>
+            var feedbackCommand = new RoutedUICommand("Send Feedback", "SendFeedback", typeof(MainWindow), new InputGestureCollection(new InputGesture[] { new KeyGesture(Key.F, ModifierKeys.Alt) }));
+            var feedbackBinding = new CommandBinding(feedbackCommand);
+            feedbackBinding.Executed += (object sender1, ExecutedRoutedEventArgs e1) =>
                 {
                     btnFeedBack_MouseLeftButtonUp(null, null);
                     e1.Handled = true;
                 };
-            this.CommandBindings.Add(zoomInBinding);
+            this.CommandBindings.Add(feedbackBinding);
 
 
-            var zoomCommand = new RoutedUICommand("Zoom In", "ZoomIn", typeof(MainWindow), new InputGestureCollection(new InputGesture[] { new KeyGesture(Key.Add, ModifierKeys.Control) }));
-            var zoomBinding = new CommandBinding(zoomCommand);
-            zoomBinding.Executed += (object sender1, ExecutedRoutedEventArgs e1) =>
+            var zoomInCommand = new RoutedUICommand("Zoom In", "ZoomIn", typeof(MainWindow), new InputGestureCollection(new InputGesture[] { new KeyGesture(Key.Add, ModifierKeys.Control) }));
+            var zoomInBinding = new CommandBinding(zoomInCommand);
+            zoomInBinding.Executed += (object sender1, ExecutedRoutedEventArgs e1) =>
                 {
                     btnPlusZoom_Click(null, null);
                     e1.Handled = true;
                 };
-            this.CommandBindings.Add(zoomBinding);
+            this.CommandBindings.Add(zoomInBinding);
 
             var zoomOutCommand = new RoutedUICommand("Zoom Out", "ZoomOut", typeof(MainWindow), new InputGestureCollection(new InputGesture[] { new KeyGesture(Key.Subtract, ModifierKeys.Control) }));
             var zoomOutBinding = new CommandBinding(zoomOutCommand);

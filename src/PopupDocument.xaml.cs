@@ -78,11 +78,11 @@ namespace EldaNo
             // -----------------------------------------------
             //  Zoom In Command
             // -----------------------------------------------
-            RoutedUICommand ig = new RoutedUICommand("Zoom In","ZoomIn",typeof(MainWindow), new InputGestureCollection(new InputGesture[] {
+            RoutedUICommand command = new RoutedUICommand("Zoom In","ZoomIn",typeof(MainWindow), new InputGestureCollection(new InputGesture[] {
                                             new KeyGesture(Key.Add, ModifierKeys.Control)})
                                          );
             
-            CommandBinding cbZoomIn = new CommandBinding(ig);
+            CommandBinding cbZoomIn = new CommandBinding(command);
             cbZoomIn.Executed += delegate(object sender1, ExecutedRoutedEventArgs e1)
             {
                 btnPlusZoom_Click(null, null);
@@ -93,11 +93,11 @@ namespace EldaNo
             // -----------------------------------------------
             //  Zoom Out Command
             // -----------------------------------------------
-            ig = new RoutedUICommand("Zoom Out", "ZoomOut", typeof(MainWindow), new InputGestureCollection(new InputGesture[] {
+            command = new RoutedUICommand("Zoom Out", "ZoomOut", typeof(MainWindow), new InputGestureCollection(new InputGesture[] {
                                             new KeyGesture(Key.Subtract, ModifierKeys.Control)})
                                          );
 
-            CommandBinding cbZoomOut = new CommandBinding( ig);
+            CommandBinding cbZoomOut = new CommandBinding( command);
             cbZoomOut.Executed += delegate(object sender1, ExecutedRoutedEventArgs e1)
             {
                 btnMinusZoom_Click(null, null);

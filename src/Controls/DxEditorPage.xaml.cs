@@ -653,25 +653,25 @@ namespace EldaNo.Controls
                         _ccol.Width = new GridLength(1, GridUnitType.Star);
                     else
                     {
-                        double _wwidth;
-                        if (double.TryParse(_width, out _wwidth))
-                            _ccol.Width = new GridLength(_wwidth, GridUnitType.Pixel);
+                        double _widthValue;
+                        if (double.TryParse(_width, out _widthValue))
+                            _ccol.Width = new GridLength(_widthValue, GridUnitType.Pixel);
                     }
 
                     if (headerItem.Attributes.GetNamedItem("minWidth") != null)
                     {
                         string _minWidth = headerItem.Attributes["minWidth"].Value.Trim();
-                        double _mminWidth;
-                        if (double.TryParse(_minWidth, out _mminWidth))
-                            _ccol.MinWidth = _mminWidth;
+                        double _minWidthValue;
+                        if (double.TryParse(_minWidth, out _minWidthValue))
+                            _ccol.MinWidth = _minWidthValue;
                     }
 
                     if (headerItem.Attributes.GetNamedItem("maxWidth") != null)
                     {
                         string _maxWidth = headerItem.Attributes["maxWidth"].Value.Trim();
-                        double _mmaxWidth;
-                        if (double.TryParse(_maxWidth, out _mmaxWidth))
-                            _ccol.MaxWidth = _mmaxWidth;
+                        double _maxWidthValue;
+                        if (double.TryParse(_maxWidth, out _maxWidthValue))
+                            _ccol.MaxWidth = _maxWidthValue;
                     }
                 }
                 else

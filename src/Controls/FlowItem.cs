@@ -29,7 +29,7 @@ namespace EldaNo.Controls
         public event EventHandler ItemSelected;
         public event EventHandler ItemUnSelected;
         public UserControl ZoomedFlowControl { get; private set; }
-        public static readonly DependencyProperty DrillDownIntoProperty = DependencyProperty.Register("DrillDownInto", typeof(string), typeof(FlowItem), new PropertyMetadata(new PropertyChangedCallback(OnDrillDownIntoropertyChanged)));
+        public static readonly DependencyProperty DrillDownIntoProperty = DependencyProperty.Register("DrillDownInto", typeof(string), typeof(FlowItem), new PropertyMetadata(new PropertyChangedCallback(OnDrillDownIntoPropertyChanged)));
 
         public string DrillDownInto
         {
@@ -37,7 +37,7 @@ namespace EldaNo.Controls
             set { SetValue(DrillDownIntoProperty, value); }
         }
 
-        public static void OnDrillDownIntoropertyChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs e)
+        public static void OnDrillDownIntoPropertyChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs e)
         {
             
             var flo = (FlowItem)depObj;

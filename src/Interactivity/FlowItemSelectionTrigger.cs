@@ -24,13 +24,13 @@ namespace EldaNo.Interactivity
 
         private void AttachModeEvent()
         {
-            AssociatedObject.ItemSelected -= AssociatedObject_ItemSelected;
-            AssociatedObject.ItemUnSelected -= AssociatedObject_ItemSelected;
+            AssociatedObject.ItemSelected -= AssociatedObject_SelectionChanged;
+            AssociatedObject.ItemUnSelected -= AssociatedObject_SelectionChanged;
 
             if (Mode == SelectionMode.Selected)
-                AssociatedObject.ItemSelected += AssociatedObject_ItemSelected;
+                AssociatedObject.ItemSelected += AssociatedObject_SelectionChanged;
             else
-                AssociatedObject.ItemUnSelected += AssociatedObject_ItemSelected;
+                AssociatedObject.ItemUnSelected += AssociatedObject_SelectionChanged;
         }
 
         protected override void OnAttached()
@@ -40,7 +40,7 @@ namespace EldaNo.Interactivity
                 this.AttachModeEvent();
         }
 
-        void AssociatedObject_ItemSelected(object sender, EventArgs e)
+        void AssociatedObject_SelectionChanged(object sender, EventArgs e)
         {
             InvokeActions(null);
         }
@@ -50,8 +50,8 @@ namespace EldaNo.Interactivity
             base.OnDetaching();
             if (AssociatedObject != null)
             {
-                AssociatedObject.ItemSelected -= AssociatedObject_ItemSelected;
-                AssociatedObject.ItemUnSelected -= AssociatedObject_ItemSelected;
+                AssociatedObject.ItemSelected -= AssociatedObject_SelectionChanged;
+                AssociatedObject.ItemUnSelected -= AssociatedObject_SelectionChanged;
             }
         }
     }
