@@ -27,14 +27,14 @@ namespace EldaNo
                     if (File.Exists(args[0]))
                     {
                         if (string.IsNullOrEmpty(Path.GetExtension(args[0])))
-                            ((App)Application.Current).CurrentPack = new GardavoPack(args[0]);
+                            CurrentPack = new GardavoPack(args[0]);
                         else
-                            ((App)Application.Current).CurrentPack = new GardavoPack(args[0].Replace(Path.GetExtension(args[0]), ""));
+                            CurrentPack = new GardavoPack(args[0].Replace(Path.GetExtension(args[0]), ""));
                     }
                 }
                 else if (args.Count == 0)
                 {
-                    ((App)Application.Current).CurrentPack = new GardavoPack("GardaVoPack");
+                    CurrentPack = new GardavoPack("GardaVoPack");
                 }
 
                 StartupUri = new System.Uri("MainWindow.xaml", System.UriKind.RelativeOrAbsolute);

@@ -49,7 +49,7 @@ namespace EldaNo
             if (App.CurrentCast.CurrentPack.PackEntryPoint != null) App.CurrentCast.CurrentPack.PackEntryPoint.OnBeforeLoadTabs();
 
 
-            foreach (var tabItem in ((App)App.Current).CurrentPack.Settings.TabItems)
+            foreach (var tabItem in app.CurrentPack.Settings.TabItems)
             {
                 // Create Tab Item
                 var item = new TabItem();
@@ -206,7 +206,7 @@ namespace EldaNo
         {
             try
             {
-                GardavoPack pac = ((App)Application.Current).CurrentPack;
+                GardavoPack pac = App.CurrentCast.CurrentPack;
                 ProcessStartInfo sInfo = new ProcessStartInfo
                 {
                     //Set shell execute to use the default program for each extension

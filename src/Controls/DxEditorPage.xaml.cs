@@ -164,7 +164,7 @@ namespace EldaNo.Controls
             {
                 try
                 {
-                    s = Application.GetResourceStream(new Uri("/" + ((App) Application.Current).CurrentPack.AssemblyName +
+                    s = Application.GetResourceStream(new Uri("/" + App.CurrentCast.CurrentPack.AssemblyName +
                                                               ";component/Content/" + Document,
                         UriKind.Relative)).Stream;
                 }
@@ -231,7 +231,7 @@ namespace EldaNo.Controls
             {
                 try
                 {
-                    s = Application.GetResourceStream(new Uri("/" + ((App) Application.Current).CurrentPack.AssemblyName +
+                    s = Application.GetResourceStream(new Uri("/" + App.CurrentCast.CurrentPack.AssemblyName +
                                                               ";component/Content/" + Document,
                         UriKind.Relative)).Stream;
                 }
@@ -304,7 +304,7 @@ namespace EldaNo.Controls
             {
                 try
                 {
-                    s = Application.GetResourceStream(new Uri("/" + ((App)Application.Current).CurrentPack.AssemblyName + ";component/Content/" + Document, UriKind.Relative)).Stream;
+                    s = Application.GetResourceStream(new Uri("/" + App.CurrentCast.CurrentPack.AssemblyName + ";component/Content/" + Document, UriKind.Relative)).Stream;
                 }
                 catch
                 {
@@ -359,7 +359,7 @@ namespace EldaNo.Controls
                 root.Content = _sv;
 
                 _sv.Content =
-                    ((App)Application.Current).CurrentPack.Assembly.CreateInstance(
+                    App.CurrentCast.CurrentPack.Assembly.CreateInstance(
                         Document.ToLower().Replace(".control", ""), true) as Control;
 
                 if (_sv.Content == null)
@@ -561,7 +561,7 @@ namespace EldaNo.Controls
                 Image _img = new Image();
 
                 using (Stream s = Application.GetResourceStream(new Uri("/" +
-                        ((App)Application.Current).CurrentPack.AssemblyName + ";component/Content/" + uriString, UriKind.Relative)).Stream)
+                        App.CurrentCast.CurrentPack.AssemblyName + ";component/Content/" + uriString, UriKind.Relative)).Stream)
                 {
                     _img.Source = BitmapDecoder.Create(s, BitmapCreateOptions.None, BitmapCacheOption.Default).Frames[0];
                 }

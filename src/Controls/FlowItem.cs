@@ -145,7 +145,7 @@ namespace EldaNo.Controls
             {
                 if (ZoomedFlowControl == null)
                 {
-                    ZoomedFlowControl = (((App) Application.Current).CurrentPack.Assembly.CreateInstance(DrillDownInto) as UserControl);
+                    ZoomedFlowControl = App.CurrentCast.CurrentPack.Assembly.CreateInstance(DrillDownInto) as UserControl;
                     if (ZoomedFlowControl == null) return;
                 }
 

@@ -57,13 +57,13 @@ namespace EldaNo.Controls
 			newControl.RenderTransform = null;
 			_zoomCanvas = new Canvas();
 			Content = _zoomCanvas;
-			((Canvas)Content).Children.Add(newControl);
+			_zoomCanvas.Children.Add(newControl);
 				
 			if (oldControl != null)
 			{
 	            if (((Control) oldControl).Parent != null) ((Panel) ((FrameworkElement) oldControl).Parent).Children.Remove(oldControl);
 				oldControl.Opacity = 1.0;
-				((Canvas)Content).Children.Add(oldControl);
+				_zoomCanvas.Children.Add(oldControl);
 			    var scaleOut = new DoubleAnimation(1.5, new Duration(new TimeSpan(0, 0, 0, 0, 500)));
 			    var scaleIn = new DoubleAnimation(1.5, new Duration(new TimeSpan(0, 0, 0, 0, 500)));
 			    var myTransformGroup = new TransformGroup();

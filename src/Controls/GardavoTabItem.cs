@@ -69,7 +69,7 @@ namespace EldaNo.Controls
                 {
                     try
                     {
-                        _childControlInstance = ((App)App.Current).CurrentPack.Assembly.CreateInstance(TargetControlType) as Control;
+                        _childControlInstance = App.CurrentCast.CurrentPack.Assembly.CreateInstance(TargetControlType) as Control;
                     }
                     catch { }
                 }

@@ -26,7 +26,7 @@ namespace EldaNo.Interactivity
             {
                 if (_createdControl == null)
                 {
-                    _createdControl = (((App)Application.Current).CurrentPack.Assembly.CreateInstance(UserControlType) as UserControl);
+                    _createdControl = App.CurrentCast.CurrentPack.Assembly.CreateInstance(UserControlType) as UserControl;
 
 
                     if (_createdControl == null) return;
