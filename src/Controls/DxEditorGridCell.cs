@@ -21,10 +21,6 @@ namespace EldaNo.Controls
         {
             _root = GetTemplateChild(RootElement) as FrameworkElement;
 
-            if (_root != null)
-            {
-            }
-
             base.OnApplyTemplate();
         }
 

@@ -62,7 +62,6 @@ namespace EldaNo.Controls
 
         public static void OnTextPropertyChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs e)
         {
-            var fi = (FlowItem)depObj;
         }
 
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(FlowItem), new PropertyMetadata("Title"));

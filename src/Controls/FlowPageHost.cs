@@ -64,11 +64,6 @@ namespace EldaNo.Controls
 	            if (((Control) oldControl).Parent != null) ((Panel) ((FrameworkElement) oldControl).Parent).Children.Remove(oldControl);
 				oldControl.Opacity = 1.0;
 				_zoomCanvas.Children.Add(oldControl);
-			    var scaleOut = new DoubleAnimation(1.5, new Duration(new TimeSpan(0, 0, 0, 0, 500)));
-			    var scaleIn = new DoubleAnimation(1.5, new Duration(new TimeSpan(0, 0, 0, 0, 500)));
-			    var myTransformGroup = new TransformGroup();
-			    var myScaleTransform = new ScaleTransform(1.0, 1.0);
-			    myTransformGroup.Children.Add(myScaleTransform);
 			    oldControl.RenderTransformOrigin = new Point(0.5, 0.5);
 
 			    oldControl.IsEnabled = false;

@@ -19,7 +19,6 @@ namespace EldaNo.Controls
 
         public static void OnTextPropertyChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs e)
         {
-            HistoryBarItem sti = (HistoryBarItem)depObj;
         }
 
         public UIElement AttachedChild { get; set; }
