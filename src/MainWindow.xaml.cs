@@ -211,7 +211,7 @@ namespace EldaNo
                 {
                     //Set shell execute to use the default program for each extension
                     UseShellExecute = true,
-                    FileName = string.Format("mailto://{0}?subject={1}&body={2}", pac.Settings.FeedbackEmail,pac.Settings.FeedbackSubject, pac.Settings.FeedbackBody),
+                    FileName = string.Format("mailto:{0}?subject={1}&body={2}", pac.Settings.FeedbackEmail, Uri.EscapeDataString(pac.Settings.FeedbackSubject), Uri.EscapeDataString(pac.Settings.FeedbackBody)),
                 };
                 Process.Start(sInfo);
             }

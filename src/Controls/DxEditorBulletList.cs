@@ -87,11 +87,20 @@ namespace EldaNo.Controls
             if (deb._numberElement != null)
                 if (deb._numberElement is TextBlock)
                     if (deb.BulletStyle == BulletStyles.LetteredUpperCase)
-                        ((TextBlock)deb._numberElement).Text = Letters[deb.BulletIndex - 1].ToString().ToUpper();
+                        ((TextBlock)deb._numberElement).Text = ToLetters(deb.BulletIndex).ToUpper();
                     else if (deb.BulletStyle == BulletStyles.LetteredLowerCase)
-                        ((TextBlock)deb._numberElement).Text = Letters[deb.BulletIndex - 1].ToString();
+                        ((TextBlock)deb._numberElement).Text = ToLetters(deb.BulletIndex);
                     else if (deb.BulletStyle == BulletStyles.Numbered)
                         ((TextBlock)deb._numberElement).Text = deb.BulletIndex.ToString();
+        }
+
+        // past z the letters go on as aa, ab, ...
+        private static string ToLetters(int index)
+        {
+            string _text = "";
+            for (; index > 0; index = (index - 1) / 26)
+                _text = Letters[(index - 1) % 26] + _text;
+            return _text;
         }
 
         // ***********************************************

@@ -730,6 +730,10 @@ namespace EldaNo.Controls
                     Grid.SetColumn(_cell, _col);
                     Grid.SetRow(_cell, _row);
 
+                    //an entry past the header's columns gets a column of its own
+                    if (_col >= _grid.ColumnDefinitions.Count)
+                        _grid.ColumnDefinitions.Add(new ColumnDefinition());
+
                     //apply min/max width
                     if (_grid.ColumnDefinitions[_col].MinWidth != 0)
                         _cell.MinWidth = (_grid.ColumnDefinitions[_col].MinWidth);
